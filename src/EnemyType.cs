@@ -1,0 +1,15 @@
+/// <summary>
+/// Kinds of enemy and enemy projectile.
+/// </summary>
+public enum EnemyType{
+	Blank,
+	Soldier,
+	RocketSoldier,
+	Mine,
+	TanTank,
+	EnemyBike,
+	BikeRider,
+	Grenade,
+	SoldierRocket,
+	TankRocket
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Score categories, plus a combined total.
+/// </summary>
+public enum ScoreType{
+	Normal,
+	NoTurn,
+	NoFire,
+	Total
+}

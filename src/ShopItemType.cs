@@ -1,0 +1,9 @@
+/// <summary>
+/// Tomb items that can be bought in the shop.
+/// </summary>
+public enum ShopItemType{
+	TombHelmet,
+	TombCross,
+	TombStone,
+	TombAngel
+}
