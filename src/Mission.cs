@@ -54,13 +54,13 @@ public class Mission {
 
     /// <summary>
     /// Blank enemyType matches any enemy. AnyPlayer rejects kills caused by enemy damage sources;
-    /// any other non-Blank killedBy must match exactly.
+    /// any other killedBy but Any must match exactly.
     /// </summary>
     public void EnemyKilled(EnemyType enemyType, DamageType dmgType) {
         if (isMissionFinished) return;
         if (missionType == MissionType.kill) {
             if (this.enemyType != EnemyType.Blank && this.enemyType != enemyType) return;
-            if (killedBy != DamageType.Blank) {
+            if (killedBy != DamageType.Any) {
                 if (killedBy == DamageType.AnyPlayer) {
                     switch (dmgType) {
                         case DamageType.EnemyExplosion:
