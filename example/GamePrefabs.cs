@@ -158,13 +158,12 @@ public static class GamePrefabs {
 		}
 	}
 
+	// Vehicles lay about one mark a frame and a mark fades in about 2.9 s: 180 each.
 	public static void FillTrackManager(TrackManager m) {
 		m.trackTanTank = Track("TrackTanTank");
-		m.trackTanTankCount = 30;
 		m.trackPlayer = Track("TrackPlayer");
-		m.trackPlayerCount = 40;
 		m.trackBike = Track("TrackBike");
-		m.trackBikeCount = 30;
+		m.trackTanTankCount = m.trackPlayerCount = m.trackBikeCount = 180;
 	}
 
 	public static void FillPopupManager(PopupManager m) {

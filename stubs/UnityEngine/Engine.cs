@@ -42,8 +42,6 @@ namespace UnityEngine
 
 		// ---- frames ----
 		public static int FrameCount { get; private set; }
-		public static double[] P = new double[4]; public static int N;
-		static Engine() { AppDomain.CurrentDomain.ProcessExit += (a, b) => Console.Error.WriteLine("collect " + P[0] + " update " + P[1] + " co " + P[2] + " phys " + P[3] + " behaviours " + N + " objs " + ActiveObjects().Count + " place " + Physics2D.Q[0] + " pairs " + Physics2D.Q[1] + " cols " + Physics2D.Q[3] + " roots " + roots.Count + " activeroots " + roots.FindAll(r => r.self).Count); }
 
 		public static void Step(float seconds = 1f / 60f)
 		{
@@ -53,19 +51,14 @@ namespace UnityEngine
 				FrameCount++;
 				Time.Advance(seconds);
 				Input.NextFrame(fingers);
-				var sw = System.Diagnostics.Stopwatch.StartNew();
 				var list = Behaviours();
-				P[0] += sw.Elapsed.TotalMilliseconds; sw.Restart();
 				foreach (var mb in list) if (!mb.awoken && Live(mb)) Awake(mb);
 				foreach (var mb in list)
 					if (!mb.started && Live(mb) && mb.enabled) { mb.started = true; Call(mb, 1); }
 				foreach (var mb in list)
 					if (mb.started && Live(mb) && mb.enabled) Call(mb, 2);
-				P[1] += sw.Elapsed.TotalMilliseconds; sw.Restart();
 				RunCoroutines(false);
-				P[2] += sw.Elapsed.TotalMilliseconds; sw.Restart();
 				Physics2D.Step();
-				P[3] += sw.Elapsed.TotalMilliseconds; sw.Restart(); N = list.Count;
 				RunCoroutines(true);
 				DestroyPending();
 			} finally { inFrame = false; }
@@ -152,7 +145,10 @@ namespace UnityEngine
 		static void Call(MonoBehaviour mb, int hook)
 		{
 			var m = Hook(mb.GetType(), hook);
-			if (m != null) Invoke(m, mb, null);
+			if (m == null) return;
+			if (hook != 2) { Invoke(m, mb, null); return; }
+			mb.update ??= (Action)Delegate.CreateDelegate(typeof(Action), mb, m);   // Update, bound once
+			try { mb.update(); } catch (Exception e) { Report(mb, "Update", e); }
 		}
 
 		internal static void SendTrigger(GameObject g, Collider2D other)

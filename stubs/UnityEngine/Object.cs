@@ -154,6 +154,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started;
+		internal Action update;   // its Update, bound once
 
 		// Runs the routine at once up to its first yield; none starts on an inactive object (null).
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);

@@ -93,7 +93,6 @@ namespace UnityEngine
 			return hits.ToArray();
 		}
 
-		public static double[] Q = new double[4];
 		internal static HashSet<long> pairs = new HashSet<long>();   // overlapping pairs seen in the last step
 
 		// Rigidbody2D moves, then OnTriggerEnter2D for pairs that began to overlap (at least one a
@@ -108,9 +107,7 @@ namespace UnityEngine
 					if (comp is Rigidbody2D rb) rb.transform.position += (Vector3)(rb.velocity * dt);
 					else if (comp is Collider2D col && col.enabled) cols.Add(col);
 				}
-			var sw = System.Diagnostics.Stopwatch.StartNew();
 			foreach (var col in cols) col.Place();
-			Q[0] += sw.Elapsed.TotalMilliseconds; sw.Restart(); Q[3] = cols.Count;
 			cols.Sort((a, b) => a.minX != b.minX ? a.minX.CompareTo(b.minX) : a.id.CompareTo(b.id));
 			var now = new HashSet<long>();
 			var fresh = new List<(long key, Collider2D a, Collider2D b)>();
@@ -126,7 +123,6 @@ namespace UnityEngine
 				}
 			}
 			pairs = now;
-			Q[1] += sw.Elapsed.TotalMilliseconds; sw.Restart();
 			fresh.Sort((x, y) => x.key.CompareTo(y.key));
 			foreach (var (key, a, b) in fresh) {
 				if (!Still(a, key >> 32) || !Still(b, (int)key)) continue;
