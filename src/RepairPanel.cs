@@ -262,6 +262,8 @@ public class RepairPanel : MonoBehaviour
             yield return new WaitForSeconds(1.0f);
 
             GameScreen.Instance.RepairFinished();
+
+            PlayerControls.Instance.SetGameState(PlayerControls.GameState.GameScreen);
 		}
         else
         {
@@ -269,7 +271,6 @@ public class RepairPanel : MonoBehaviour
             GameScreen.Instance.GameEnd();
         }
 
-        PlayerControls.Instance.SetGameState(PlayerControls.GameState.GameScreen);
         // Stays active if the panel was reopened while this ran.
         if (!isSetToOpen) { gameObject.SetActive(false); }
 	}
