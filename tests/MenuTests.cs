@@ -1,8 +1,6 @@
 // Jobs 5-9: the game scene before a round (tutorial, mode panel, scoreboard, garage, start).
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
@@ -46,13 +44,6 @@ public abstract class GamePlay : Play {
 
 	// Death, the repair offer declined, until the results take input.
 	protected void ToResults() { Die(); Do("wait 3.5\ntap 420 116\nwait 10"); }
-
-	// A value of a save file (the game's own SaveContainer format).
-	protected string Saved(string name, string file = "treadsDataFile.dat") {
-		using var f = File.OpenRead(Path.Combine(Data, file));
-		var c = (SaveContainer)new BinaryFormatter().Deserialize(f);
-		return c.saveData.First(s => s.Name == name).Value;
-	}
 }
 
 public class MenuTests : GamePlay {

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
@@ -46,6 +47,12 @@ public abstract class Play : IDisposable {
 	}
 
 	protected string Dump(string name = null) => Engine.Dump(name);
+
+	// A value of a save file (the game's own SaveContainer format).
+	protected string Saved(string name, string file = "treadsDataFile.dat") {
+		using var f = File.OpenRead(Path.Combine(Data, file));
+		return ((SaveContainer)new BinaryFormatter().Deserialize(f)).saveData.Find(s => s.Name == name).Value;
+	}
 
 	// After the first frame, so the saves loaded in GameController.Start do not set it back.
 	protected void SkipTutorial() {

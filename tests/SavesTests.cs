@@ -5,11 +5,6 @@ using UnityEngine;
 using Xunit;
 
 public class SavesTests : Play {
-	string Saved(string name) {
-		using var f = File.OpenRead(Path.Combine(Data, "treadsDataFile.dat"));
-		return ((SaveContainer)new BinaryFormatter().Deserialize(f)).saveData.Find(s => s.Name == name)?.Value;
-	}
-
 	[Fact]
 	public void Job27_SettingsScoresKillsSupplyUnlocksAndMissionsSurviveARestart() {
 		SkipTutorial();
