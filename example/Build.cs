@@ -1,6 +1,5 @@
 // Small helpers the scene builders share: objects, blank art, silent clips, colliders, prefabs, canvases.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static class Build {
@@ -48,20 +47,19 @@ public static class Build {
 		return t;
 	}
 
-	// Layer -1 leaves the object's layer as it is.
-	public static BoxCollider2D Box(GameObject go, float w, float h, int layer = -1, bool trigger = true) {
+	// A trigger box; layer -1 leaves the object's layer as it is.
+	public static BoxCollider2D Box(GameObject go, float w, float h, int layer = -1) {
 		var c = go.AddComponent<BoxCollider2D>();
 		c.size = new Vector2(w, h);
-		c.isTrigger = trigger;
+		c.isTrigger = true;
 		if (layer >= 0) go.layer = layer;
 		return c;
 	}
 
-	public static CircleCollider2D Circle(GameObject go, float r, int layer = -1, bool trigger = true) {
+	public static CircleCollider2D Circle(GameObject go, float r, bool trigger = true) {
 		var c = go.AddComponent<CircleCollider2D>();
 		c.radius = r;
 		c.isTrigger = trigger;
-		if (layer >= 0) go.layer = layer;
 		return c;
 	}
 
@@ -96,15 +94,6 @@ public static class Build {
 		return go;
 	}
 
-	// Sets a private or protected field, only where the scene file would set a serialized private field.
-	public static T Field<T>(object target, string name, T value) {
-		for (var t = target.GetType(); t != null; t = t.BaseType) {
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return value; }
-		}
-		throw new System.MissingFieldException(target.GetType().Name, name);
-	}
-
 	// One flip digit (FlipNumber + SpriteRenderer) with the faces "0".."9" and ".".
 	public static FlipNumber Flip(string name, Transform parent, float x, float y) {
 		var go = Obj(name, parent, x, y);
@@ -114,5 +103,14 @@ public static class Build {
 		for (int i = 0; i < 10; i++) f.faces[i] = Sprite(i.ToString());
 		f.faces[10] = Sprite(".");
 		return f;
+	}
+
+	// A counter's n flip digits, 0.3 apart and centred on the parent (ones on the right), each
+	// filling the counter's field of its own name: prefix1, prefix10, ... (by place) or prefix1, prefix2, ...
+	public static void Digits(object counter, string prefix, int n, Transform parent, bool byPlace = true) {
+		for (int i = n - 1, p = (int)System.Math.Pow(10, i); i >= 0; i--, p /= 10) {
+			string name = prefix + (byPlace ? p : i + 1);
+			counter.GetType().GetField(name).SetValue(counter, Flip(name, parent, 0.15f * (n - 1) - 0.3f * i, 0).gameObject);
+		}
 	}
 }

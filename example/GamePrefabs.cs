@@ -181,7 +181,7 @@ public static class GamePrefabs {
 		Anim(go);
 		Audio(go);
 		Box(go, 0.3f * size, 0.4f * size);
-		Circle(go, 0.15f * size, -1, false);
+		Circle(go, 0.15f * size, false);
 		var e = go.AddComponent<T>();
 		e.enemyType = type;
 		e.health = e.healthCurrent = health;
@@ -305,7 +305,7 @@ public static class GamePrefabs {
 		solid = sr.sprite;
 		broken = Sprite(go.name + "Broken");
 		weapon = Box(go, 0.4f, 0.5f);
-		collision = Circle(go, 0.2f, -1, false);
+		collision = Circle(go, 0.2f, false);
 		crushable = Crush(go, 0.4f, 0.3f);
 		explodable = Expl(go, 0.25f);
 		crush = Audio(go, go.name + "Crush");

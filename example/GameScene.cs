@@ -221,7 +221,7 @@ public static class GameScene {
 	// Repair offer: slides up from below the screen; yes / no monitors are GameScreen's layer-5 buttons.
 	static RepairPanel BuildRepairPanel() {
 		var p = Panel("RepairPanel", 0.5f, 0.5f, 0, -574);
-		Spr(Child("RepairBack", p, 0, -1.7f), "repairPanel");
+		Child("RepairBack", p, 0, -1.7f, "repairPanel");
 		var rp = p.AddComponent<RepairPanel>();
 		rp.needle = Child("Needle", p, 0, -1.4f, "repairNeedle");
 		var d = new GameObject[6];
@@ -260,15 +260,11 @@ public static class GameScene {
 	// Results: drops in from above the screen (anchored top centre); monitors below the counters.
 	static void BuildResultBoard(ShareButtons share) {
 		var p = Panel("ResultBoard", 0.5f, 1, 0, 240);
-		Spr(Child("ResultBack", p, 0, -0.3f), "resultBoard");
-		var a = new AudioSource[3];
-		for (int i = 0; i < 3; i++) a[i] = Audio(p);
+		Child("ResultBack", p, 0, -0.3f, "resultBoard");
 		var rb = p.AddComponent<ResultBoard>();
-		rb.audioHighScore = a[1];
-		rb.audioHighScore.clip = Clip("highScore", 2f);
-		rb.audioSource = a[0];
-		rb.audioChallengePress = a[2];
-		rb.audioChallengePress.clip = Clip("challengePress", 0.3f);
+		rb.audioSource = Audio(p);
+		rb.audioHighScore = Audio(p, "highScore", 2f);
+		rb.audioChallengePress = Audio(p, "challengePress", 0.3f);
 		rb.audioBoardOut = Clip("boardOut", 0.5f);
 		rb.audioMonitorOn = Clip("monitorOn", 0.3f);
 		rb.audioMonitorSelect = Clip("monitorSelect", 0.3f);
@@ -300,7 +296,7 @@ public static class GameScene {
 	// Missions: rise from below the screen (anchored bottom centre) with the results and the pause menu.
 	static void BuildMissionBoard() {
 		var p = Panel("MissionBoard", 0.5f, 0, 0, -40);
-		Spr(Child("MissionBack", p, 0, -1.5f), "missionBoard");
+		Child("MissionBack", p, 0, -1.5f, "missionBoard");
 		var mb = p.AddComponent<MissionBoard>();
 		mb.transitionTime = 0.25f;
 		var l = Obj("MissionListing");
@@ -352,7 +348,7 @@ public static class GameScene {
 		pm.colSocialTwitter = social.animTwitterLight.GetComponent<Collider2D>();
 		pm.colSocialFacebook = social.animFacebookLight.GetComponent<Collider2D>();
 		pm.colSocialGameCenter = social.animGamecenterLight.GetComponent<Collider2D>();
-		pm.musicMixer = GameController.Instance != null ? GameController.Instance.masterMixer : new UnityEngine.Audio.AudioMixer();
+		pm.musicMixer = GameController.Instance.masterMixer;
 		pm.audioSFXPing = Audio(root, "sfxPing", 0.2f);
 		pm.audioMusicPing = Audio(root, "musicPing", 0.2f);
 	}

@@ -9,16 +9,13 @@ public static class StoreScene {
 
 	public static void Build() {
 		var root = Obj("ShopScreen");
-		var a = new AudioSource[6];
-		string[] clips = { "monitorOn", "bannerSlam", "shutterClose", "shutterOpen", "monitorSelect", "description" };
-		for (int i = 0; i < 6; i++) a[i] = Audio(root, clips[i], 0.5f);
 		var s = root.AddComponent<ShopScreen>();
-		s.audioMonitorOn = a[0];
-		s.audioBannerSlam = a[1];
-		s.audioShutterClose = a[2];
-		s.audioShutterOpen = a[3];
-		s.audioMonitorSelect = a[4];
-		s.audioDescription = a[5];
+		s.audioMonitorOn = Audio(root, "monitorOn", 0.5f);
+		s.audioBannerSlam = Audio(root, "bannerSlam", 0.5f);
+		s.audioShutterClose = Audio(root, "shutterClose", 0.5f);
+		s.audioShutterOpen = Audio(root, "shutterOpen", 0.5f);
+		s.audioMonitorSelect = Audio(root, "monitorSelect", 0.5f);
+		s.audioDescription = Audio(root, "description", 0.5f);
 		var r = root.transform;
 
 		s.BannerStore = Banner("BannerStore", r);
@@ -56,12 +53,7 @@ public static class StoreScene {
 
 		var sup = Obj("ShopSupplyCounter", r, 0, -3.1f);
 		var c = sup.AddComponent<ShopSupplyCounter>();
-		c.Supply100000 = Flip("Supply100000", sup.transform, -0.75f, 0).gameObject;
-		c.Supply10000 = Flip("Supply10000", sup.transform, -0.45f, 0).gameObject;
-		c.Supply1000 = Flip("Supply1000", sup.transform, -0.15f, 0).gameObject;
-		c.Supply100 = Flip("Supply100", sup.transform, 0.15f, 0).gameObject;
-		c.Supply10 = Flip("Supply10", sup.transform, 0.45f, 0).gameObject;
-		c.Supply1 = Flip("Supply1", sup.transform, 0.75f, 0).gameObject;
+		Digits(c, "Supply", 6, sup.transform);
 		s.ShopSupplyCounterObject = sup;
 
 		s.shopItem = ShopItemPrefab();
@@ -87,13 +79,10 @@ public static class StoreScene {
 	static GameObject ShopItemPrefab() {
 		var go = Obj("ShopItem");
 		Box(go, 5f, 2.2f, ShopLayer);
-		var up = Audio(go, "upgradeOn", 0.5f);
-		var sel = Audio(go, "monitorSelect", 0.5f);
-		var fail = Audio(go, "monitorFail", 0.5f);
 		var it = go.AddComponent<ShopItem>();
-		it.audioUpgradeOn = up;
-		it.audioMonitorSelect = sel;
-		it.audioMonitorFail = fail;
+		it.audioUpgradeOn = Audio(go, "upgradeOn", 0.5f);
+		it.audioMonitorSelect = Audio(go, "monitorSelect", 0.5f);
+		it.audioMonitorFail = Audio(go, "monitorFail", 0.5f);
 		var t = go.transform;
 
 		it.MonitorBG = Spr(Obj("MonitorBG", t), "monitorBG");
@@ -104,12 +93,7 @@ public static class StoreScene {
 		Text3(it.ItemNameObject);
 
 		var cost = Obj("ItemCostCounter", t, 0.9f, -0.5f);
-		var cc = cost.AddComponent<ItemCostCounter>();
-		cc.Slot5 = Flip("Slot5", cost.transform, -0.6f, 0).gameObject;
-		cc.Slot4 = Flip("Slot4", cost.transform, -0.3f, 0).gameObject;
-		cc.Slot3 = Flip("Slot3", cost.transform, 0, 0).gameObject;
-		cc.Slot2 = Flip("Slot2", cost.transform, 0.3f, 0).gameObject;
-		cc.Slot1 = Flip("Slot1", cost.transform, 0.6f, 0).gameObject;
+		Digits(cost.AddComponent<ItemCostCounter>(), "Slot", 5, cost.transform, false);
 		it.ItemCounter = cost;
 
 		it.Upgrade1 = UpgradeLight("Upgrade1", t, -2.1f, out it.upgrade1Glow);

@@ -16,12 +16,9 @@ public static class TitleScene {
 		BuildRoot();
 
 		var ss = Obj("StartScreen");
-		Audio(ss, "socialLight", 0.5f);
-		Audio(ss, "startGame", 2f);
 		var s = ss.AddComponent<StartScreen>();
-		var sources = ss.GetComponents<AudioSource>();
-		s.audioSocialLight = sources[0];
-		s.audioStartGame = sources[1];
+		s.audioSocialLight = Audio(ss, "socialLight", 0.5f);
+		s.audioStartGame = Audio(ss, "startGame", 2f);
 
 		var tile = Obj("SandTile");
 		Spr(tile, "sand1");
@@ -49,12 +46,7 @@ public static class TitleScene {
 
 		var sup = Obj("TitleScreenSupply", ss.transform, 0, -0.2f);
 		var t = sup.AddComponent<TitleScreenSupply>();
-		t.Supply100000 = Flip("Supply100000", sup.transform, -0.75f, 0).gameObject;
-		t.Supply10000 = Flip("Supply10000", sup.transform, -0.45f, 0).gameObject;
-		t.Supply1000 = Flip("Supply1000", sup.transform, -0.15f, 0).gameObject;
-		t.Supply100 = Flip("Supply100", sup.transform, 0.15f, 0).gameObject;
-		t.Supply10 = Flip("Supply10", sup.transform, 0.45f, 0).gameObject;
-		t.Supply1 = Flip("Supply1", sup.transform, 0.75f, 0).gameObject;
+		Digits(t, "Supply", 6, sup.transform);
 		s.titleScreenSupply = t;
 
 		var mus = Obj("TitleMusicPlayer");

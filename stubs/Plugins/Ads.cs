@@ -2,8 +2,8 @@
 // It only records what the scripts ask for, in read-only state a host or test can read.
 using System;
 
-public enum AdMobAndroidAd { phone320x50, tablet300x250, tablet468x60, tablet728x90, smartBanner }
-public enum AdMobAdPlacement { TopLeft, TopCenter, TopRight, Centered, BottomLeft, BottomCenter, BottomRight }
+public enum AdMobAndroidAd { smartBanner }
+public enum AdMobAdPlacement { TopCenter }
 
 public static class AdMobAndroidManager
 {

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 #pragma warning disable CS0067 // events the scripts subscribe to that no call here raises
 
 public class GooglePurchase { public string productId; }
-public class GoogleSkuInfo { public string productId; }
+public class GoogleSkuInfo { }
 
 public static class GoogleIABManager
 {
@@ -28,8 +28,6 @@ public static class GoogleIABManager
 
 public static class GoogleIAB
 {
-	// The billing response code sent with a failed purchase (3: billing unavailable).
-	public const int UnpaidResponse = 3;
 	static bool grantNext;
 	static readonly List<string> owned = new List<string>();
 
@@ -39,12 +37,12 @@ public static class GoogleIAB
 	public static void init(string publicKey) => GoogleIABManager.Supported();
 
 	public static void queryInventory(string[] skus) =>
-		GoogleIABManager.Inventory(owned.ConvertAll(s => new GooglePurchase { productId = s }),
-			new List<string>(skus).ConvertAll(s => new GoogleSkuInfo { productId = s }));
+		GoogleIABManager.Inventory(owned.ConvertAll(s => new GooglePurchase { productId = s }), new List<GoogleSkuInfo>());
 
-	public static void purchaseProduct(string sku, string developerPayload = "")
+	// A failed purchase carries response 3 (billing unavailable).
+	public static void purchaseProduct(string sku)
 	{
-		if (!grantNext) { GoogleIABManager.PurchaseFailed("unpaid: purchases are not available", UnpaidResponse); return; }
+		if (!grantNext) { GoogleIABManager.PurchaseFailed("unpaid: purchases are not available", 3); return; }
 		grantNext = false;
 		owned.Add(sku);
 		GoogleIABManager.Purchased(new GooglePurchase { productId = sku });

@@ -8,10 +8,10 @@ using System.Collections.Generic;
 
 namespace Prime31
 {
-	public enum GPGLeaderboardTimeScope { Unknown, AllTime, Week, Today }
-	public enum FacebookSessionDefaultAudience { None, OnlyMe, Friends, Everyone }
+	public enum GPGLeaderboardTimeScope { AllTime }
+	public enum FacebookSessionDefaultAudience { Everyone }
 
-	public class P31Error { public string message; }
+	public class P31Error { }
 	public class GPGPlayerInfo { public string name, playerId; }
 	public class GPGScore { public string leaderboardId, playerId, displayName; public long value; }
 
@@ -110,7 +110,7 @@ namespace Prime31
 
 		public static void reauthorizeWithPublishPermissions(string[] permissions, FacebookSessionDefaultAudience defaultAudience)
 		{
-			if (!open) { FacebookManager.Reauthorized(new P31Error { message = "not logged in" }); return; }
+			if (!open) { FacebookManager.Reauthorized(new P31Error()); return; }
 			Grant(permissions);
 			FacebookManager.Reauthorized(null);
 		}

@@ -11,14 +11,11 @@ namespace UnityEngine
         public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
         public static Color white => new Color(1, 1, 1);
         public static Color black => new Color(0, 0, 0);
-        public static Color clear => new Color(0, 0, 0, 0);
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
+    // Only names the area ReadPixels reads; nothing is drawn, so the area is not kept.
     public struct Rect
     {
-        public float x, y, width, height;
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
+        public Rect(float x, float y, float width, float height) { }
     }
 }

@@ -34,9 +34,14 @@ namespace UnityEngine
 			try {
 				scenes[name]();
 				building = false;
-				AwakeAll();
+				AwakeAll(Behaviours());
 			} finally { loading = building = false; }
 			DestroyPending();
+			LoadPending();
+		}
+
+		static void LoadPending()
+		{
 			if (pendingLoad != null) { var n = pendingLoad; pendingLoad = null; LoadScene(n); }
 		}
 
@@ -52,7 +57,7 @@ namespace UnityEngine
 				Time.Advance(seconds);
 				Input.NextFrame(fingers);
 				var list = Behaviours();
-				foreach (var mb in list) if (!mb.awoken && Live(mb)) Awake(mb);
+				AwakeAll(list);
 				foreach (var mb in list)
 					if (!mb.started && Live(mb) && mb.enabled) { mb.started = true; Call(mb, 1); }
 				foreach (var mb in list)
@@ -62,7 +67,7 @@ namespace UnityEngine
 				RunCoroutines(true);
 				DestroyPending();
 			} finally { inFrame = false; }
-			if (pendingLoad != null) { var n = pendingLoad; pendingLoad = null; LoadScene(n); }
+			LoadPending();
 		}
 
 		static bool Live(MonoBehaviour mb) => !mb.destroyed && mb.go.activeInHierarchy;
@@ -75,9 +80,9 @@ namespace UnityEngine
 			return list;
 		}
 
-		static void AwakeAll()
+		static void AwakeAll(List<MonoBehaviour> list)
 		{
-			foreach (var mb in Behaviours()) if (!mb.awoken && Live(mb)) Awake(mb);
+			foreach (var mb in list) if (!mb.awoken && Live(mb)) Awake(mb);
 		}
 
 		// Active scene objects, parents before children, roots in creation order.
@@ -105,10 +110,12 @@ namespace UnityEngine
 			foreach (var ch in g.tf.children.ToArray()) if (ch.go.self && ch.go.activeInHierarchy) Activate(ch.go);
 		}
 
-		internal static void Deactivate(GameObject g)
+		// After a change that may (de)activate g in the hierarchy (was: active before it).
+		internal static void ActiveChanged(GameObject g, bool was)
 		{
-			DeactivateTree(g);
-			StopDeadCoroutines();
+			bool now = g.activeInHierarchy;
+			if (now && !was) Activate(g);
+			else if (was && !now) { DeactivateTree(g); StopDeadCoroutines(); }
 		}
 
 		static void DeactivateTree(GameObject g)
@@ -119,27 +126,27 @@ namespace UnityEngine
 
 		internal static void Awake(MonoBehaviour mb) { mb.awoken = true; Call(mb, 0); }
 
-		sealed class Hooks { public MethodInfo[] m = new MethodInfo[4]; }
-		static readonly Dictionary<Type, Hooks> hooks = new Dictionary<Type, Hooks>();
+		static readonly Dictionary<Type, MethodInfo[]> hooks = new Dictionary<Type, MethodInfo[]>();
 		static readonly string[] hookNames = { "Awake", "Start", "Update", "OnTriggerEnter2D" };
 
 		// The most derived Awake/Start/Update/OnTriggerEnter2D of the script, whatever its access.
-		internal static MethodInfo Hook(Type t, int i)
+		static MethodInfo Hook(Type t, int i)
 		{
 			if (!hooks.TryGetValue(t, out var h)) {
-				h = new Hooks();
-				for (int k = 0; k < 4; k++) h.m[k] = FindMethod(t, hookNames[k], k == 3 ? 1 : 0);
-				hooks[t] = h;
+				hooks[t] = h = new MethodInfo[4];
+				for (int k = 0; k < 4; k++)
+					foreach (var m in Methods(t, hookNames[k]))
+						if (m.GetParameters().Length == (k == 3 ? 1 : 0)) { h[k] = m; break; }
 			}
-			return h.m[i];
+			return h[i];
 		}
 
-		static MethodInfo FindMethod(Type t, string name, int args)
+		// The methods of that name of the script's class and its bases (most derived first), whatever their access.
+		static IEnumerable<MethodInfo> Methods(Type t, string name)
 		{
-			for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			for (; t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == name && m.GetParameters().Length == args) return m;
-			return null;
+					if (m.Name == name) yield return m;
 		}
 
 		static void Call(MonoBehaviour mb, int hook)
@@ -160,22 +167,16 @@ namespace UnityEngine
 				}
 		}
 
-		static readonly Dictionary<(Type, string, Type), MethodInfo> messages = new Dictionary<(Type, string, Type), MethodInfo>();
-
 		// SendMessage's target: a method of that name taking the value (or nothing).
 		internal static MethodInfo FindMessage(Type type, string name, object value)
 		{
-			var key = (type, name, value?.GetType());
-			if (messages.TryGetValue(key, out var found)) return found;
 			MethodInfo none = null;
-			for (var t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
-				foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (m.Name != name) continue;
-					var ps = m.GetParameters();
-					if (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value))) { found = m; break; }
-					if (ps.Length == 0 && none == null) none = m;
-				}
-			return messages[key] = found ?? none;
+			foreach (var m in Methods(type, name)) {
+				var ps = m.GetParameters();
+				if (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value))) return m;
+				if (ps.Length == 0) none ??= m;
+			}
+			return none;
 		}
 
 		// Script exceptions are printed and the frame goes on, as in the engine.
@@ -219,7 +220,7 @@ namespace UnityEngine
 				if (co.done || (endOfFrame ? co.eof == FrameCount : co.frame >= FrameCount)) continue;
 				bool ready = endOfFrame ? co.wait is WaitForEndOfFrame
 					: co.wait is WaitForSeconds ? Time.t >= co.until - 1e-6 : !(co.wait is WaitForEndOfFrame);
-				if (!ready || co.owner.destroyed || !co.owner.go.activeInHierarchy) continue;
+				if (!ready) continue;
 				if (endOfFrame) co.eof = FrameCount;
 				Advance(co);
 			}
@@ -259,7 +260,6 @@ namespace UnityEngine
 				else roots.Remove(g);
 				if (was) DeactivateTree(g);
 				Kill(g);
-				StopDeadCoroutines();
 			} else if (o is Component c) {
 				if (c is Transform) return;
 				if (c.go.activeInHierarchy) c.Deactivated();
@@ -366,7 +366,6 @@ namespace UnityEngine
 			Input.NextFrame(fingers);
 			Physics2D.pairs.Clear();
 			Camera.all.Clear();
-			PlayerPrefs.DeleteAll();
 			Time.Reset();
 			FrameCount = 0;
 			ActiveSceneName = null;

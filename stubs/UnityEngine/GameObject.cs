@@ -12,7 +12,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, new Transform(), null) { }
 
 		internal GameObject(string name, Transform t, Transform parent)
@@ -48,9 +47,7 @@ namespace UnityEngine
 			if (self == value) return;
 			bool was = activeInHierarchy;
 			self = value;
-			bool now = activeInHierarchy;
-			if (now && !was) Engine.Activate(this);
-			else if (was && !now) Engine.Deactivate(this);
+			Engine.ActiveChanged(this, was);
 		}
 
 		public bool CompareTag(string t) => tag == t;
@@ -71,12 +68,6 @@ namespace UnityEngine
 		{
 			foreach (var c in comps) if (c is T t) return t;
 			return default;
-		}
-
-		public Component GetComponent(Type type)
-		{
-			foreach (var c in comps) if (type.IsInstanceOfType(c)) return c;
-			return null;
 		}
 
 		public T[] GetComponents<T>()

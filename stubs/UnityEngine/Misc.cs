@@ -1,6 +1,5 @@
 // Stand-in for the engine (not the engine itself): Time, Application, Debug, PlayerPrefs and attributes, written from what the game's scripts call.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -45,11 +44,10 @@ namespace UnityEngine
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 	}
 
-	// Kept in memory for the run.
+	// Nothing is stored (the scripts only erase), so there is nothing to erase.
 	public static class PlayerPrefs
 	{
-		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-		public static void DeleteAll() => values.Clear();
+		public static void DeleteAll() { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
@@ -69,6 +67,5 @@ namespace UnityEngine.UI
 	public class Text : Behaviour
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 }

@@ -19,10 +19,8 @@ namespace UnityEngine
 		static bool Dead(Object o) => (object)o == null || o.destroyed;
 		public static bool operator ==(Object a, Object b) => Dead(a) ? Dead(b) : !Dead(b) && ReferenceEquals(a, b);
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public static implicit operator bool(Object o) => !Dead(o);
 		public override bool Equals(object o) => o is Object x ? this == x : o == null && destroyed;
 		public override int GetHashCode() => base.GetHashCode();
-		public override string ToString() => name + " (" + GetType().Name + ")";
 
 		// Takes effect at the end of the frame (at once when called outside a frame).
 		public static void Destroy(Object o) => Engine.Destroy(o);
@@ -30,7 +28,7 @@ namespace UnityEngine
 		// Keeps the object's root (with its children) across scene loads.
 		public static void DontDestroyOnLoad(Object o)
 		{
-			var g = o as GameObject ?? (o as Component)?.go;
+			var g = Owner(o);
 			if (g == null) return;
 			var t = g.tf;
 			while (t.parent != null) t = t.parent;
@@ -42,20 +40,21 @@ namespace UnityEngine
 		public static Object Instantiate(Object original)
 		{
 			if (Dead(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-			if (original is GameObject g) return Copy(g, null);
-			if (original is Component c) { var map = NewMap(); Copy(c.go, map); return (Object)map[c]; }
+			var g = Owner(original);
+			if (g != null) return (Object)Copy(g)[original];
 			var o = (Object)original.MemberwiseClone();
 			o.objName = original.objName + "(Clone)";
 			return o;
 		}
 
-		static Dictionary<object, object> NewMap() => new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+		static GameObject Owner(Object o) => o as GameObject ?? (o as Component)?.go;
 
 		// Deep copy of a hierarchy: every object and component; every field of every component is
 		// copied, references into the original hierarchy point at the copy, arrays and lists are new.
-		static GameObject Copy(GameObject src, Dictionary<object, object> map)
+		// Returns the map from each original object and component to its copy.
+		static Dictionary<object, object> Copy(GameObject src)
 		{
-			map ??= NewMap();
+			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			var root = CopyTree(src, null, map);
 			root.name = src.name + "(Clone)";
 			var st = src.tf;
@@ -68,7 +67,7 @@ namespace UnityEngine
 					d.Cloned();
 				}
 			if (root.activeInHierarchy) Engine.Activate(root);
-			return root;
+			return map;
 		}
 
 		static GameObject CopyTree(GameObject src, Transform parent, Dictionary<object, object> map)
@@ -126,10 +125,7 @@ namespace UnityEngine
 		internal GameObject go;
 		public GameObject gameObject => go;
 		public Transform transform => go.tf;
-		public string tag { get => go.tag; set => go.tag = value; }
-		public bool CompareTag(string t) => go.tag == t;
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type t) => go.GetComponent(t);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public Component[] GetComponentsInParent(Type t) => go.GetComponentsInParent(t);
@@ -161,9 +157,7 @@ namespace UnityEngine
 		public void StopAllCoroutines() => Engine.StopCoroutines(this);
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal IEnumerator it;
 		internal MonoBehaviour owner;
@@ -173,11 +167,11 @@ namespace UnityEngine
 		internal int frame, eof;         // frame it last yielded in; frame it last resumed at the end of
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 }

@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		public struct Particle { public Vector3 position; }
 
-		internal const float Lifetime = 1f;
+		const float Lifetime = 1f;
 		public bool enableEmission = true;
 		public float startRotation;
 		public int maxParticles = 1000;

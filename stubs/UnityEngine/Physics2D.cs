@@ -28,7 +28,7 @@ namespace UnityEngine
 			c = new Vector2(o.x, o.y);
 			var x = rot * Vector3.right;
 			ax = new Vector2(x.x, x.y).normalized;
-			if (ax == Vector2.zero) ax = Vector2.right;
+			if (ax.sqrMagnitude == 0) ax = Vector2.right;
 			Shape(Math.Abs(s.x), Math.Abs(s.y));
 		}
 
@@ -82,15 +82,19 @@ namespace UnityEngine
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			var hits = new List<RaycastHit2D>();
-			foreach (var g in Engine.ActiveObjects()) {
-				if ((layerMask & (1 << g.layer)) == 0) continue;
-				foreach (var comp in g.comps)
-					if (comp is Collider2D col && col.enabled) {
-						col.Place();
-						if (col.Contains(origin)) hits.Add(new RaycastHit2D { collider = col });
-					}
-			}
+			foreach (var col in Colliders())
+				if ((layerMask & 1 << col.go.layer) != 0 && col.Contains(origin)) hits.Add(new RaycastHit2D { collider = col });
 			return hits.ToArray();
+		}
+
+		// Every enabled collider of an active object, placed in the world.
+		static List<Collider2D> Colliders()
+		{
+			var cols = new List<Collider2D>();
+			foreach (var g in Engine.ActiveObjects())
+				foreach (var c in g.comps)
+					if (c is Collider2D col && col.enabled) { col.Place(); cols.Add(col); }
+			return cols;
 		}
 
 		internal static HashSet<long> pairs = new HashSet<long>();   // overlapping pairs seen in the last step
@@ -101,13 +105,9 @@ namespace UnityEngine
 		{
 			float dt = Time.deltaTime;
 			if (dt == 0) return;
-			var cols = new List<Collider2D>();
 			foreach (var g in Engine.ActiveObjects())
-				foreach (var comp in g.comps) {
-					if (comp is Rigidbody2D rb) rb.transform.position += (Vector3)(rb.velocity * dt);
-					else if (comp is Collider2D col && col.enabled) cols.Add(col);
-				}
-			foreach (var col in cols) col.Place();
+				if (g.GetComponent<Rigidbody2D>() is Rigidbody2D rb) rb.transform.position += (Vector3)(rb.velocity * dt);
+			var cols = Colliders();
 			cols.Sort((a, b) => a.minX != b.minX ? a.minX.CompareTo(b.minX) : a.id.CompareTo(b.id));
 			var now = new HashSet<long>();
 			var fresh = new List<(long key, Collider2D a, Collider2D b)>();

@@ -24,21 +24,21 @@ namespace UnityEngine
         {
             get
             {
-                float sx = 2f * (w * x - y * z);
-                float ax = MathF.Abs(sx) >= 0.99999f ? MathF.CopySign(MathF.PI / 2, sx) : MathF.Asin(sx), ay, az;
+                float sx = 2f * (w * x - y * z), ax, ay, az;
                 if (MathF.Abs(sx) >= 0.99999f)
                 {   // gimbal lock: put everything into y
+                    ax = MathF.CopySign(MathF.PI / 2, sx);
                     ay = MathF.Atan2(2f * (w * y - x * z), 1f - 2f * (y * y + z * z));
                     az = 0;
                 }
                 else
                 {
+                    ax = MathF.Asin(sx);
                     ay = MathF.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
                     az = MathF.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
                 }
                 return new Vector3(Wrap(ax * Mathf.Rad2Deg), Wrap(ay * Mathf.Rad2Deg), Wrap(az * Mathf.Rad2Deg));
             }
-            set => this = Euler(value);
         }
         static float Wrap(float a) { a %= 360f; if (a < 0) a += 360f; return a >= 360f ? 0f : a; }
 
@@ -53,10 +53,5 @@ namespace UnityEngine
             var t = Vector3.Cross(u, v) * 2f;
             return v + t * q.w + Vector3.Cross(u, t);
         }
-        public static bool operator ==(Quaternion a, Quaternion b) => MathF.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.999999f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-        public override bool Equals(object o) => o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
-        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-        public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
     }
 }

@@ -14,10 +14,7 @@ namespace UnityEngine
 		Material mat;
 
 		// This renderer's own material (made on first use), as the engine gives.
-		public Material material {
-			get => mat ??= new Material();
-			set => mat = value;
-		}
+		public Material material => mat ??= new Material();
 
 		internal override void Cloned() { if (mat != null) mat = new Material(mat); }
 	}
@@ -65,8 +62,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		internal static readonly List<Camera> all = new List<Camera>();
-		public bool orthographic = true;
-		public float orthographicSize = 5.68f;
 
 		internal override void Attached() => all.Add(this);
 
@@ -81,7 +76,7 @@ namespace UnityEngine
 
 		public int pixelWidth => Screen.width;
 		public int pixelHeight => Screen.height;
-		float Unit => 2 * orthographicSize / pixelHeight;
+		const float Unit = 11.36f / 1136;
 
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
@@ -90,14 +85,10 @@ namespace UnityEngine
 		}
 	}
 
-	public class Texture : Object
-	{
-		public int width, height;
-	}
-
 	// Nothing is drawn, so the pixels read are blank (black); EncodeToPNG gives a real PNG of that size.
-	public class Texture2D : Texture
+	public class Texture2D : Object
 	{
+		int width, height;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; name = ""; }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 		public void Apply() { }
@@ -150,9 +141,7 @@ namespace UnityEngine
 		public void SetTrigger(string name) { TriggersSet.Add(name); pending.Add(name); }
 		public void ResetTrigger(string name) => pending.Remove(name);
 		public void SetBool(string name, bool value) => bools[name] = value;
-		public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
 		public void SetInteger(string name, int value) => ints[name] = value;
-		public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
 
 		internal override void Cloned()
 		{

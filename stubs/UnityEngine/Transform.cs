@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component
 	{
 		internal Transform par;
@@ -27,7 +25,7 @@ namespace UnityEngine
 
 		internal void World(out Vector3 p, out Quaternion r, out Vector3 s)
 		{
-			if (canvas && ScreenCanvas) {
+			if (ScreenCanvas) {
 				var cam = Camera.main;
 				var c = cam != null ? cam.transform.position : Vector3.zero;
 				p = new Vector3(c.x, c.y, 0); r = Quaternion.identity; s = new Vector3(0.01f, 0.01f, 0.01f);
@@ -70,9 +68,7 @@ namespace UnityEngine
 				} else ls = ws;
 				position = wp;
 			}
-			bool now = go.activeInHierarchy;
-			if (now && !was) Engine.Activate(go);
-			else if (was && !now) Engine.Deactivate(go);
+			Engine.ActiveChanged(go, was);
 		}
 
 		internal static void SetAsset(GameObject g, bool asset)
@@ -103,27 +99,12 @@ namespace UnityEngine
 			set => lr = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
 		}
 
-		public Vector3 lossyScale { get { World(out _, out _, out var s); return s; } }
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
 
-		public void Translate(Vector3 v, Space relativeTo = Space.Self) =>
-			position += relativeTo == Space.Self ? rotation * v : v;
-
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			var q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) lr = lr * q;
-			else rotation = q * rotation;
-		}
-
-		internal Vector3 TransformPoint(Vector3 v)
-		{
-			World(out var p, out var r, out var s);
-			return p + r * Vector3.Scale(s, v);
-		}
+		// In the object's own axes (Self space).
+		public void Translate(Vector3 v) => position += rotation * v;
+		public void Rotate(Vector3 eulers) => lr *= Quaternion.Euler(eulers);
 
 		// Size of this transform's rect for its RectTransform children (pixels for a screen canvas).
 		internal virtual Vector2 RectSize => ScreenCanvas ? new Vector2(Screen.width, Screen.height) : Vector2.zero;
@@ -160,9 +141,11 @@ namespace UnityEngine
 
 		public Vector2 anchoredPosition { get => ap; set => ap = value; }
 
+		Vector2 ParentSize => parent?.RectSize ?? Vector2.zero;
+
 		Vector2 AnchorOffset()
 		{
-			var ps = parent != null ? parent.RectSize : Vector2.zero;
+			var ps = ParentSize;
 			return new Vector2(((anchorMin.x + anchorMax.x) / 2 - 0.5f) * ps.x, ((anchorMin.y + anchorMax.y) / 2 - 0.5f) * ps.y);
 		}
 
@@ -173,8 +156,8 @@ namespace UnityEngine
 
 		internal override Vector2 RectSize {
 			get {
-				if (ScreenCanvas) return new Vector2(Screen.width, Screen.height);
-				var ps = parent != null ? parent.RectSize : Vector2.zero;
+				if (ScreenCanvas) return base.RectSize;
+				var ps = ParentSize;
 				return new Vector2(sizeDelta.x + (anchorMax.x - anchorMin.x) * ps.x, sizeDelta.y + (anchorMax.y - anchorMin.y) * ps.y);
 			}
 		}
