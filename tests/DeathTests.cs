@@ -168,7 +168,7 @@ public class DeathTests : GamePlay {
 	}
 
 	[Fact]
-	public void Job19_TheDoublerDoublesTheSupplyAndTheRankAndStoreMonitorsWork() {
+	public void Rule_TheDoublerDoublesTheSupplyAndTheRankAndStoreMonitorsWork() {
 		NoTutorial();
 		// Setup: the supply doubler bought; 30 supply collected and mission 1 met.
 		PlayerUnlocks.Instance.isSupplyDoubler = true;

@@ -106,19 +106,12 @@ public class StoreTests : Play {
 	}
 
 	[Fact]
-	public void Job26_BackReturnsToTheGameOrToTheRepairOffer() {
+	public void Job26_BackReturnsToTheGame() {
 		ToStore(0);
 		Do("tap 80 128\nwait 4");
 		Assert.True(ShopScreen.Instance == null);
 		Assert.Contains("Garage", Dump("GameScreen"));
 		Assert.Equal(PlayerControls.GameState.GameScreen, PlayerControls.Instance.GetGameState);
-		Do("tap 320 700\nwait 2.5");
-		Die();
-		Do("wait 3.5\ntap 220 116\nwait 6");
-		Assert.Contains("BannerSupplies", Dump("ShopScreen"));
-		Do("tap 80 128\nwait 3");
-		Assert.Contains("RepairPanel (0.00, -2.12)", Dump("RepairPanel"));
-		Assert.Equal(PlayerControls.GameState.GameScreen, PlayerControls.Instance.GetGameState);
-		Assert.Equal("", Dump("ResultBoard"));
+		// Back to the repair offer: see DeathTests, the repair branches.
 	}
 }
