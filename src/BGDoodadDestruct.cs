@@ -68,9 +68,8 @@ public class BGDoodadDestruct : BGDoodad {
 	}
 	
 	/// <summary>
-	/// The isCrushed guard makes repeated hits do nothing. Unlike Crushed, this path calls
-	/// crushable and explodable without a null check, and it leaves the sprite on the PlayField
-	/// layer.
+	/// The isCrushed guard makes repeated hits do nothing. Unlike Crushed, this path leaves the
+	/// sprite on the PlayField layer.
 	/// </summary>
 	public void Explode(DamageType damageType) 
 	{
@@ -83,8 +82,10 @@ public class BGDoodadDestruct : BGDoodad {
 			if (colliderWeapon != null)
                 colliderWeapon.enabled =false;
 
-			crushable.DisableColliders();
-            explodable.DisableColliders();
+			if (crushable != null)
+                crushable.DisableColliders();
+            if (explodable != null)
+                explodable.DisableColliders();
 
 			isCrushed = true;
 			

@@ -102,7 +102,7 @@ public class CameraManager : MonoBehaviour {
 
         // Get's rid of the black bars top and bottom
         int moddedPixelHeight = (int)(Camera.main.pixelHeight *.92f);
-        int startHeight = Camera.main.pixelHeight - moddedPixelHeight;
+        int startHeight = (Camera.main.pixelHeight - moddedPixelHeight) / 2;
 
         Texture2D tex = new Texture2D( Camera.main.pixelWidth, moddedPixelHeight );
 		tex.ReadPixels( new Rect(0, startHeight, Camera.main.pixelWidth, moddedPixelHeight ), 0, 0, false );

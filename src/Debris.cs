@@ -134,9 +134,9 @@ public class Debris : BaseMovement {
                     }
                 }
 
-                // An absolute value is never at or below -0.75, so only speed < 1 ends the
-                // bouncing. Until then each ground contact counts as a bounce.
-                if (Mathf.Abs(verticalVelocity) <= -0.75f || speed < 1) {
+                // A slow fall (0.75 or less) or a speed below 1 ends the bouncing. Until then
+                // each ground contact counts as a bounce.
+                if (Mathf.Abs(verticalVelocity) <= 0.75f || speed < 1) {
                     // Colliders come back only on landing, so debris can only be crushed once it
                     // lies on the ground.
                     isOnGround = true;

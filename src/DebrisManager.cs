@@ -425,9 +425,7 @@ public class DebrisManager : MonoBehaviour {
 	
 	
 	public void WoodCrushed(Vector3 pos) {
-		// Unlike the other three calls, this first small piece uses a fixed (0, 1) origin
-		// direction instead of the negated scroll speed.
-		SpawnInactive(woodSmalls, pos, new Vector2(Random.Range(-100, 100), Random.Range(50, 100)).normalized, new Vector2(0, 1), 10);
+		SpawnInactive(woodSmalls, pos, new Vector2(Random.Range(-100, 100), Random.Range(50, 100)).normalized, -GameScreen.Instance.scrollSpeedBase, 10);
 		SpawnInactive(woodSmalls, pos, new Vector2(Random.Range(-100, 100), Random.Range(50, 100)).normalized, -GameScreen.Instance.scrollSpeedBase, 10);
 		SpawnInactive(woodMeds, pos, new Vector2(Random.Range(-100, 100), Random.Range(50, 100)).normalized, -GameScreen.Instance.scrollSpeedBase, 10);
 		SpawnInactive(woodLarges, pos, new Vector2(Random.Range(-100, 100), Random.Range(50, 100)).normalized, -GameScreen.Instance.scrollSpeedBase, 10);

@@ -123,6 +123,7 @@ public class EnemyBase : BaseMovement {
         transform.position = new Vector2(x, 7f);
 
         isOnGround = true;
+        height = 0;
         verticalVelocity = 0;
 
         isDamageDirection = false;

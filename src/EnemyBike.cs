@@ -432,6 +432,7 @@ public class EnemyBike : EnemyBase
         gameObject.SetActive(true);
 		
 		audioEngine.Play();	
+		engineVolume = 0f;
 		audioEngine.volume = engineVolume;	
 		
 		isExit = false;
@@ -831,7 +832,7 @@ public class EnemyBike : EnemyBase
 					rotateCurrent -= rotateSpeed * Time.deltaTime;
 					if(rotateCurrent < rotateTarget)
 					{
-						rotateTarget = rotateCurrent;
+						rotateCurrent = rotateTarget;
 					}
 				}
 				else	// clock wise

@@ -24,7 +24,7 @@ public class EnemySoldierRocket : EnemyWeaponBase {
 
         ExplosionManager.Instance.SpawnExplosionSmall(this.transform.position, this.damage, DamageType.PlayerSoldierRocket, DamageAppliedTo.enemy);
 
-        this.lifeTimeCounter = this.audioSourceHit.clip.length;
+        this.lifeTimeCounter = this.audioSourceHit.clip.length / this.audioSourceHit.pitch;
         this.weaponTrail.enableEmission = false;
     }
 	
@@ -42,7 +42,7 @@ public class EnemySoldierRocket : EnemyWeaponBase {
 
         ExplosionManager.Instance.SpawnExplosionSmall(this.transform.position, this.damage, DamageType.PlayerSoldierRocket, DamageAppliedTo.enemy);
 
-        this.lifeTimeCounter = this.audioSourceHit.clip.length;
+        this.lifeTimeCounter = this.audioSourceHit.clip.length / this.audioSourceHit.pitch;
         this.weaponTrail.enableEmission = false;
 		}
 	}

@@ -25,7 +25,7 @@ public class EnemyTankRocket : EnemyWeaponBase {
 		
 		ExplosionManager.Instance.SpawnExplosionMid(this.transform.position, this.damage, DamageType.PlayerTankRocket, DamageAppliedTo.enemy);
 		
-		this.lifeTimeCounter = this.audioSourceHit.clip.length;
+		this.lifeTimeCounter = this.audioSourceHit.clip.length / this.audioSourceHit.pitch;
 		this.weaponTrail.enableEmission = false;
 	}
 
@@ -43,7 +43,7 @@ public class EnemyTankRocket : EnemyWeaponBase {
 
         ExplosionManager.Instance.SpawnExplosionMid(this.transform.position, this.damage, DamageType.PlayerTankRocket, DamageAppliedTo.enemy);
 
-        this.lifeTimeCounter = this.audioSourceHit.clip.length;
+        this.lifeTimeCounter = this.audioSourceHit.clip.length / this.audioSourceHit.pitch;
         this.weaponTrail.enableEmission = false;
 	}
 	}

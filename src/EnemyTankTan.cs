@@ -332,6 +332,9 @@ public class EnemyTankTan : EnemyBase {
         }
 
         this.healthCurrent -= damage;
+        if (this.healthCurrent < 0) {
+            this.healthCurrent = 0;
+        }
 
         // Change sprite/anim to damaged.
         switch (this.healthCurrent) {

@@ -102,7 +102,7 @@ public class EnemyWeaponBase : BaseMovement {
 		// Player contact: the blast hurts only the player, using this weapon's damage type.
 		ExplosionManager.Instance.SpawnExplosionSmall(transform.position, damage, weaponDamageType, DamageAppliedTo.player );
 
-		lifeTimeCounter = audioSourceHit.clip.length;
+		lifeTimeCounter = audioSourceHit.clip.length / audioSourceHit.pitch;
 		if (isWeaponTrail) {
 			weaponTrail.enableEmission = false;
 		}
@@ -126,7 +126,7 @@ public class EnemyWeaponBase : BaseMovement {
 		// Shot down: the blast hurts only enemies.
 		ExplosionManager.Instance.SpawnExplosionSmall(transform.position, damage, DamageType.PlayerExplosion, DamageAppliedTo.enemy );
 		
-		lifeTimeCounter = audioSourceHit.clip.length;
+		lifeTimeCounter = audioSourceHit.clip.length / audioSourceHit.pitch;
 		if (isWeaponTrail) {
 			weaponTrail.enableEmission = false;
 		}

@@ -166,10 +166,10 @@ public class GameController : MonoBehaviour
         Prime31.GPGManager.licenseCheckFailedEvent += GooglePlayLicenseCheckFailed;
         Prime31.GPGManager.loadPlayerCompletedEvent += GooglePlayPlayerCompletedEvent;
         Prime31.GPGManager.loadScoresSucceededEvent += GooglePlayLoadScoresSucceededEvent;
-        Prime31.GPGManager.loadScoresFailedEvent -= loadScoresFailedEvent;
-        Prime31.GPGManager.loadScoresSucceededEvent -= loadScoresSucceededEvent;
-        Prime31.GPGManager.loadCurrentPlayerLeaderboardScoreSucceededEvent -= loadCurrentPlayerLeaderboardScoreSucceededEvent;
-        Prime31.GPGManager.loadCurrentPlayerLeaderboardScoreFailedEvent -= loadCurrentPlayerLeaderboardScoreFailedEvent;
+        Prime31.GPGManager.loadScoresFailedEvent += loadScoresFailedEvent;
+        Prime31.GPGManager.loadScoresSucceededEvent += loadScoresSucceededEvent;
+        Prime31.GPGManager.loadCurrentPlayerLeaderboardScoreSucceededEvent += loadCurrentPlayerLeaderboardScoreSucceededEvent;
+        Prime31.GPGManager.loadCurrentPlayerLeaderboardScoreFailedEvent += loadCurrentPlayerLeaderboardScoreFailedEvent;
 
         Prime31.FacebookManager.sessionOpenedEvent += FacebookLoginSucceededEvent;
         Prime31.FacebookManager.reauthorizationSucceededEvent += FacebookReauthorizationSucceedEvent;
@@ -1141,8 +1141,19 @@ public class GameController : MonoBehaviour
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(Application.persistentDataPath + "/treadsDataFile.dat", FileMode.Open);
             SaveContainer data = null;
-            data = (SaveContainer)bf.Deserialize(file);
-            file.Close();
+            try
+            {
+                data = (SaveContainer)bf.Deserialize(file);
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                data = new SaveContainer();
+                data.saveData = new List<SaveFile>();
+            }
+            finally
+            {
+                file.Close();
+            }
 
             foreach (SaveFile nextSave in data.saveData)
             {
@@ -1283,8 +1294,19 @@ public class GameController : MonoBehaviour
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(Application.persistentDataPath + fileNameInventory, FileMode.Open);
             SaveContainer data = null;
-            data = (SaveContainer)bf.Deserialize(file);
-            file.Close();
+            try
+            {
+                data = (SaveContainer)bf.Deserialize(file);
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                data = new SaveContainer();
+                data.saveData = new List<SaveFile>();
+            }
+            finally
+            {
+                file.Close();
+            }
             foreach (SaveFile nextSave in data.saveData)
             {
                 switch (nextSave.Name)
@@ -1403,8 +1425,20 @@ public class GameController : MonoBehaviour
             //fetch the missions from file
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(Application.persistentDataPath + "/missions.dat", FileMode.Open);
-            SaveMissions data = (SaveMissions)bf.Deserialize(file);
-            file.Close();
+            SaveMissions data = null;
+            try
+            {
+                data = (SaveMissions)bf.Deserialize(file);
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                data = new SaveMissions();
+                data.completed = new List<int>();
+            }
+            finally
+            {
+                file.Close();
+            }
 
             MissionBoard.Instance.LoadMissionsFromSave(data.completed, data.mission1, data.mission2, data.mission3);
         }

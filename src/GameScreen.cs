@@ -275,6 +275,7 @@ public class GameScreen : MonoBehaviour
 				
 				SceneFadeInOut.Instance.FadeToClear(1f);
 			}
+			yield return null;
 		}
 		
 		//wait to end game screen

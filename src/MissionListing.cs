@@ -43,7 +43,7 @@ public class MissionListing : MonoBehaviour {
                 }
             }
             wordWrap = string.Empty;
-            // When no space is found, wordWrap stays empty and the row shows no text.
+            // When no space is found, the text is left unbroken.
             if (lastFoundSpace > 0) {
                 for (int i = 0; i < mission.missionDetails.Length; i++) {
                     if (i == lastFoundSpace)
@@ -51,6 +51,7 @@ public class MissionListing : MonoBehaviour {
                     else wordWrap += mission.missionDetails[i];
                 }
             }
+            else wordWrap = mission.missionDetails;
         }
         definition.text = wordWrap;
         if (mission.missionType == MissionType.points

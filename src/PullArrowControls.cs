@@ -117,7 +117,7 @@ public class PullArrowControls : MonoBehaviour {
         isAiming = true;
         aimStartPos = pos;
         aimID = ID;
-        isFireablePos = true;
+        isFireablePos = false;
         GetComponent<Renderer>().enabled = true;
         shadow.GetComponent<Renderer>().enabled = true;
         pullPower = 0;

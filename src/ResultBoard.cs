@@ -535,7 +535,7 @@ public class ResultBoard : MonoBehaviour
 			if(t >= 1.0f)
 			{
 				supplyCurrentFloat = supplyToSet;
-				isSupplyPrimaryDone = true;
+				break;
 			}
 
 			supplyCurrent = (int)supplyCurrentFloat;

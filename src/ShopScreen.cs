@@ -209,8 +209,7 @@ public class ShopScreen : MonoBehaviour
             // itemCenterPos; for four supplies that is 7.2 - 0.6 = 6.6.
             supplyListPosMax = -supplyList[a].transform.localPosition.y;
         }
-        // Only supplies add itemCenterPos back, making its max 7.2, the offset that centers the
-        // last item; upgrades and tombs stop itemCenterPos short.
+        // Adding itemCenterPos back makes its max 7.2, the offset that centers the last item.
         supplyListPosMax += itemCenterPos;
     }
 
@@ -235,6 +234,7 @@ public class ShopScreen : MonoBehaviour
             upgradeList[a].transform.localPosition = new Vector3(0.0f, itemCenterPos - (itemSpacing * a), 0.0f);
             upgradeListPosMax = -upgradeList[a].transform.localPosition.y;
         }
+        upgradeListPosMax += itemCenterPos;
     }
 
     private void LoadTombs()
@@ -252,6 +252,7 @@ public class ShopScreen : MonoBehaviour
             tombList[a].transform.localPosition = new Vector3(0.0f, itemCenterPos - (itemSpacing * a), 0.0f);
             tombListPosMax = -tombList[a].transform.localPosition.y;
         }
+        tombListPosMax += itemCenterPos;
     }
 
     private void LoadItemToList(List<GameObject> targetList, string itemID)

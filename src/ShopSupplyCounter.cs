@@ -40,12 +40,13 @@ public class ShopSupplyCounter : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Picks the count direction from the current value. A call that arrives mid-count starts a
-	/// second coroutine, and both write supplyCurrent.
+	/// Picks the count direction from the current value. A call that arrives mid-count stops the
+	/// running count and counts on from the value it reached.
 	/// </summary>
 	public void SupplyChange(int supplyToSet){
 		if(supplyToSet != supplyCurrent){
 			this.supplyToSet = supplyToSet;
+			StopAllCoroutines();
 			if(supplyToSet > supplyCurrent){
 				isSupplyCountingUp = true;
 				StartCoroutine(SupplyCountUp ());

@@ -143,7 +143,7 @@ public class DeathTests : GamePlay {
 		Assert.Equal(PlayerControls.GameState.None, PlayerControls.Instance.GetGameState);
 		Assert.Contains("[sprite=hiScore]", Dump("ResultBoard"));
 		Assert.Equal(score.ToString(), Saved("scoreHigh"));
-		Do("wait 6");
+		Do("wait 7");
 		Assert.Equal(PlayerControls.GameState.Results, PlayerControls.Instance.GetGameState);
 		Assert.Equal(40, Shown("ResultBoard", "Supply", 6));
 		Assert.Equal("40", Saved("supply", "treadsInventory.dat"));

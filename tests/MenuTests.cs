@@ -49,8 +49,13 @@ public abstract class GamePlay : Play {
 public class MenuTests : GamePlay {
 	[Fact]
 	public void Job05_FirstRunPlaysTheTutorialThenTheRoundAndTheNextStartSkipsIt() {
-		ToGame();
-		Do("wait 0.5");
+		Do("wait 1.2\ntap 320 418");
+		Assert.True(Within(3, () => Engine.ActiveSceneName == "Game"));
+		// As on later starts, the screen stays black and takes no input for 1.5 s after the load.
+		Do("wait 1.2");
+		Assert.EndsWith("[sprite=black]", Line(Dump(), "SceneFade"));
+		Assert.NotEqual(PlayerControls.GameState.TutorialGameScreen, PlayerControls.Instance.GetGameState);
+		Do("wait 3.8");
 		Assert.Contains("text=\"Tap to change game mode\"", Dump("TutorialText"));
 		Assert.Contains("sprite=tutorialHand", Dump("TutorialHand"));
 		Do("tap 320 700\nwait 58");

@@ -97,7 +97,10 @@ public class RoundTests : GamePlay {
 		Do("down 465 428 1\nwait 0.1\nmove 465 288 1\nwait 0.1\nup 1\nwait 0.05");
 		Assert.Single(Kids<PlayerWeapon>(weapons));
 		Assert.Contains("audio=fireFail", Line(Dump(), "PlayerTank"));
-		Do("wait 2\ndown 465 428 1\nwait 0.1\nmove 465 288 1\nwait 0.1\nup 1\nwait 0.05");
+		// Reloaded, a touch released without a pull is too short to fire.
+		Do("wait 2\ntap 465 428\nwait 0.05");
+		Assert.Empty(Kids<PlayerWeapon>(weapons));
+		Do("down 465 428 1\nwait 0.1\nmove 465 288 1\nwait 0.1\nup 1\nwait 0.05");
 		shots = Kids<PlayerWeapon>(weapons);
 		Assert.Single(shots);
 		Assert.Contains("audio=missileFire", Line(Dump(), "PlayerMissile(Clone)"));

@@ -46,6 +46,17 @@ public class SavesTests : Play {
 			if (m != null && m.missionDetails == "Kill 30 soldiers.") kill = m;
 		}
 		Assert.Equal(2, kill.current);
+
+		// Save files cut short (as by a crash while writing): the program starts as on a first run.
+		foreach (var name in new[] { "treadsDataFile.dat", "treadsInventory.dat", "missions.dat" }) {
+			var path = Path.Combine(Data, name);
+			File.WriteAllBytes(path, File.ReadAllBytes(path)[..(int)(new FileInfo(path).Length / 2)]);
+		}
+		Start();
+		Do("wait 1.2\ntap 320 418\nwait 5");
+		Assert.Equal(0, Engine.ExceptionCount);
+		Assert.Equal(0, GameController.Instance.currentSupply);
+		Assert.True(GameController.Instance.isGameTutorialNeeded);
 	}
 
 	[Fact]
