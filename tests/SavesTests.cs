@@ -50,7 +50,8 @@ public class SavesTests : Play {
 		// Save files cut short (as by a crash while writing): the program starts as on a first run.
 		foreach (var name in new[] { "treadsDataFile.dat", "treadsInventory.dat", "missions.dat" }) {
 			var path = Path.Combine(Data, name);
-			File.WriteAllBytes(path, File.ReadAllBytes(path)[..(int)(new FileInfo(path).Length / 2)]);
+			var bytes = File.ReadAllBytes(path);
+			File.WriteAllBytes(path, bytes[..(bytes.Length / 2)]);
 		}
 		Start();
 		Do("wait 1.2\ntap 320 418\nwait 5");
