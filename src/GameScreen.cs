@@ -1052,6 +1052,7 @@ public class GameScreen : MonoBehaviour
 		if(isStartTextShowing == true)
 		{
 			TutorialText.Instance.HideText();
+			isStartTextShowing = false;
 		}
 		
 		isGameStarted = true;
@@ -1267,10 +1268,15 @@ public class GameScreen : MonoBehaviour
 		
 		pauseButton.SetActive(true);
 		
-		if(isGameStarted == true && isControlsAvailable == true)
+		// A dead tank keeps its controls hidden and its banner; during the controls delay only the
+		// banner that GamePause started is removed.
+		if(isGameStarted == true && isPlayerDead == false)
 		{
-			BoostMeter.Instance.ShowGauge();
-			TankPedals.Instance.ShowPedals();
+			if(isControlsAvailable == true)
+			{
+				BoostMeter.Instance.ShowGauge();
+				TankPedals.Instance.ShowPedals();
+			}
 			AdBannerStop();
 		}
 	}

@@ -461,9 +461,8 @@ public class ResultBoard : MonoBehaviour
 
 		while(isScoreDone == false)
 		{
-			// A score of 0 gives 0 seconds, so t is infinite or NaN. The loop still ends because t
-			// >= 1 is true for infinity; NaN fails that test but leaves the loop running forever.
-			float t = (Time.realtimeSinceStartup - startTime) / timeToSpend;
+			// A score of 0 gives 0 seconds, so t is 1 at once and the count ends on the first pass.
+			float t = timeToSpend > 0 ? (Time.realtimeSinceStartup - startTime) / timeToSpend : 1f;
 			scoreCurrentFloat = Mathf.Lerp(0, scoreToSet, t);
 			scoreCurrent = (int)scoreCurrentFloat;
 

@@ -42,6 +42,10 @@ public class SocialButtons : MonoBehaviour {
 	public AudioSource audioLightOn;
 	
 	public void ShowSocialButtons() {
+		// Already shown or sliding in: a second slide would fight the first.
+		if( isOnScreen )
+			return;
+		
 		gameObject.SetActive(true);
 		// Both slide coroutines poll this, so it stops a running slide-out and its deactivation.
 		isSetToOpen = true;
@@ -60,13 +64,15 @@ public class SocialButtons : MonoBehaviour {
 	IEnumerator SocialOnScreen() {
 		float startTime = Time.realtimeSinceStartup;
 		
+		// Starts where the panel is, so a reopen during a slide-out does not snap it off screen.
+		float xStart = posCurrent.x;
 		float xPos = posOffScreen.x;
 		
 		// Move onto screen, and peak
 		while( posCurrent.x > posOnScreenPeak.x && isSetToOpen ) {
 			float t = (Time.realtimeSinceStartup - startTime) / (transitionTime);
 
-			xPos = Mathf.SmoothStep(posOffScreen.x, posOnScreenPeak.x, t);
+			xPos = Mathf.SmoothStep(xStart, posOnScreenPeak.x, t);
 			
 			posCurrent = new Vector3(xPos, posOnScreen.y, 0);
 			rectTransform.anchoredPosition = posCurrent;

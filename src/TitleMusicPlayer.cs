@@ -27,6 +27,8 @@ public class TitleMusicPlayer : MonoBehaviour {
 		StartCoroutine (FadeIn (5));
 	}
 	public void StopMusic(float fadeTime){
+		// A fade-in still running would keep raising the volume.
+		StopAllCoroutines ();
 		StartCoroutine (FadeOut (fadeTime));
 	}
 	IEnumerator FadeIn(float fadeTime){
@@ -48,11 +50,13 @@ public class TitleMusicPlayer : MonoBehaviour {
 
 	IEnumerator FadeOut(float fadeTime){
 		float startTime = Time.realtimeSinceStartup;
-		float currentVolume = 1;
+		// Fades from the volume the music has now, which is below 1 if the fade-in was cut short.
+		float startVolume = audioSource.volume;
+		float currentVolume = startVolume;
 		// The source is stopped only after the volume reaches 0.
 		while(currentVolume > 0){
 			float t = (Time.realtimeSinceStartup - startTime)/fadeTime;
-			currentVolume = Mathf.SmoothStep (1f, 0f, t);
+			currentVolume = Mathf.SmoothStep (startVolume, 0f, t);
 			if(currentVolume > 0){
 				audioSource.volume = currentVolume;	
 			}else{
