@@ -547,15 +547,15 @@ public class DebrisManager : MonoBehaviour {
 	/// spawned. A count of zero gives an empty pool that never spawns.
 	/// </summary>
 	private GameObject[] GenerateArray(GameObject typeToInstantiate, int count) {
-		GameObject[] array = new GameObject[count];
+		GameObject[] pool = new GameObject[count];
 		for (int i = 0; i < count; i++) {
-			array[i] = (GameObject)GameObject.Instantiate(typeToInstantiate);
-			array[i].transform.SetParent(transform);
-			array[i].SetActive(false);
+			pool[i] = (GameObject)GameObject.Instantiate(typeToInstantiate);
+			pool[i].transform.SetParent(transform);
+			pool[i].SetActive(false);
 		}
 
-		allDebris.Add(array);
-		return array;
+		allDebris.Add(pool);
+		return pool;
 	}
 	
 	/// <summary>

@@ -27,8 +27,8 @@ public class DustManager : MonoBehaviour {
   private int dustPoofSmallCount = 5;
   private int dustExplosionSmallCount = 5;
   private int dustExplosionMedCount = 5;
-  private int dustPoofLargeCount = 5;
-  private int dustPoofTankTankCount = 3;
+  private int dustExplosionLargeCount = 5;
+  private int dustPoofTanTankCount = 3;
 
   /// <summary>
   /// Instance is set in Awake so other objects can reach it from their Start, before this Start has
@@ -50,8 +50,8 @@ public class DustManager : MonoBehaviour {
     dustPoofsSmall = GenerateArray(dustPoofSmall, dustPoofSmallCount);
     dustExplosionsSmall = GenerateArray(dustExplosionSmall, dustExplosionSmallCount);
     dustExplosionsMed = GenerateArray(dustExplosionMed, dustExplosionMedCount);
-    dustExplosionsLarge = GenerateArray(dustExplosionLarge, dustPoofLargeCount);
-    dustPoofsTanTank = GenerateArray(dustPoofTanTank, dustPoofTankTankCount);
+    dustExplosionsLarge = GenerateArray(dustExplosionLarge, dustExplosionLargeCount);
+    dustPoofsTanTank = GenerateArray(dustPoofTanTank, dustPoofTanTankCount);
   }
 
   public void SpawnDustPoofMicro(Vector3 pos){
@@ -104,15 +104,15 @@ public class DustManager : MonoBehaviour {
   /// Every array is also recorded in allDust so Reset can reach it without naming each pool.
   /// </summary>
   private GameObject[] GenerateArray(GameObject typeToInstantiate, int count){
-    GameObject[] obj = new GameObject[count];
+    GameObject[] pool = new GameObject[count];
     for(int i=0; i<count; i++){
-      obj[i] = Instantiate(typeToInstantiate) as GameObject;
-      obj[i].transform.SetParent(transform);
-      obj[i].SetActive(false);
+      pool[i] = Instantiate(typeToInstantiate) as GameObject;
+      pool[i].transform.SetParent(transform);
+      pool[i].SetActive(false);
     }
 
-    allDust.Add(obj);
-    return obj;
+    allDust.Add(pool);
+    return pool;
   }
 
   /// <summary>

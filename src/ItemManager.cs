@@ -60,15 +60,15 @@ public class ItemManager : MonoBehaviour {
   }
 
   private GameObject[] GenerateArray(GameObject typeToInstantiate, int count){
-    GameObject[] obj = new GameObject[count];
+    GameObject[] pool = new GameObject[count];
     for(int i=0; i<count; i++){
-      obj[i] = Instantiate(typeToInstantiate) as GameObject;
-			obj[i].transform.parent = transform;
-      obj[i].SetActive(false);
+      pool[i] = Instantiate(typeToInstantiate) as GameObject;
+			pool[i].transform.parent = transform;
+      pool[i].SetActive(false);
     }
 
-    allItems.Add(obj);
-    return obj;
+    allItems.Add(pool);
+    return pool;
   }
 
   /// <summary>
