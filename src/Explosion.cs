@@ -79,9 +79,9 @@ public class Explosion : MapScroll {
                     float distance = Vector2.Distance(targetPosition, attackerPosition);
 
                     // Push direction points from the explosion towards the target.
-                    Vector2 tempTarget = targetPosition - attackerPosition;
+                    Vector2 pushDirection = targetPosition - attackerPosition;
                     
-                    tempTarget.Normalize();
+                    pushDirection.Normalize();
 
                     float splashRadius = this.circleCol.radius;
                     float pushForceHeight = 0f;
@@ -98,7 +98,7 @@ public class Explosion : MapScroll {
                     // Force grows with distance: radius 1 and distance 0.5 give 7.5.
                     float pushForcePower = (distance + splashRadius) * 5f;
 
-                    col.gameObject.GetComponent<EnemyBase>().DamageDirection(pushForcePower, tempTarget, pushForceHeight);
+                    col.gameObject.GetComponent<EnemyBase>().DamageDirection(pushForcePower, pushDirection, pushForceHeight);
 
                 }
             break;

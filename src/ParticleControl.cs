@@ -18,9 +18,9 @@ public class ParticleControl : MonoBehaviour {
     // is switched off.
     parentBaseMovement = transform.parent.GetComponent<BaseMovement>();
     if(parentBaseMovement == null){
-      var components = transform.GetComponentsInParent(typeof(BaseMovement));
-      if(components.Length > 0){
-        parentBaseMovement = components[0] as BaseMovement;
+      var parentBaseMovements = transform.GetComponentsInParent(typeof(BaseMovement));
+      if(parentBaseMovements.Length > 0){
+        parentBaseMovement = parentBaseMovements[0] as BaseMovement;
       }else{
         isApplyParentMotion = false;
       }

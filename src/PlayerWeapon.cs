@@ -144,8 +144,8 @@ public class PlayerWeapon : BaseMovement {
 		
 		// Places the trail behind the missile, opposite the fire direction, by
 		// particleTrailOffset.
-		Vector3 newDir = pos + (dir * (-this.particleTrailOffset));
-		this.weaponTrail.transform.position = newDir;
+		Vector3 trailPos = pos + (dir * (-this.particleTrailOffset));
+		this.weaponTrail.transform.position = trailPos;
 		// Converts the sprite's z rotation to the radians used by particle start rotation,
 		// mirrored to match the particle orientation.
 		float newRot = (360 - rotation.eulerAngles.z) * Mathf.Deg2Rad;
