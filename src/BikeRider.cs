@@ -94,9 +94,7 @@ public class BikeRider : BaseMovement {
                 // The poof spawns only at landing speeds of -1.5 or faster, with no offset or
                 // sound.
                 if (verticalVelocity <= -1.5f) {
-                    Vector3 pos = transform.position;
-
-                    DustManager.Instance.SpawnDustPoofSmall(pos);
+                    DustManager.Instance.SpawnDustPoofSmall(transform.position);
                 }
 
                 isOnGround = true;

@@ -773,7 +773,7 @@ public class EnemyBike : EnemyBase
 		}
 		
 		// set pitch of engine
-		enginePitch = 0.8f + (((float)speed-25f) * 0.01f);
+		enginePitch = 0.8f + ((speed-25f) * 0.01f);
 		audioEngine.pitch = enginePitch;
 		
 	}	// end MaintainSpeed()

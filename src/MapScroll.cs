@@ -25,7 +25,7 @@ public class MapScroll : MonoBehaviour
         }
         else if (transform.position.x > 4.5f)
         {
-            Vector4 newPosition = transform.position;
+            Vector3 newPosition = transform.position;
             newPosition.x -= 9;
             transform.position = newPosition;
         }

@@ -74,9 +74,7 @@ public class PixelSoldierRocket : PixelSoldier {
     protected void Fire() {
         // fire bullet
 
-        Quaternion q = Quaternion.AngleAxis(180, Vector3.forward);
-
-        BulletManager.Instance.SpawnRocketSmall(transform.position, -transform.up, q);
+        BulletManager.Instance.SpawnRocketSmall(transform.position, -transform.up, Quaternion.AngleAxis(180, Vector3.forward));
 
         fireTimeMultiplier += 1;
     }
