@@ -67,28 +67,28 @@ public class ItemCostCounter : MonoBehaviour
 	{
 		supplyCurrent = numberToSet;
 		// Splits into decimal digits, slot5 highest, e.g. 12345 gives 1, 2, 3, 4, 5.
-		int num = numberToSet;
-		slot5.SetNumber(num / 10000);
-		num %= 10000;
-		slot4.SetNumber(num / 1000);
-		num %= 1000;
-		slot3.SetNumber(num / 100);
-		num %= 100;
-		slot2.SetNumber(num / 10);
-		num %= 10;
-		slot1.SetNumber(num);
+		int remaining = numberToSet;
+		slot5.SetNumber(remaining / 10000);
+		remaining %= 10000;
+		slot4.SetNumber(remaining / 1000);
+		remaining %= 1000;
+		slot3.SetNumber(remaining / 100);
+		remaining %= 100;
+		slot2.SetNumber(remaining / 10);
+		remaining %= 10;
+		slot1.SetNumber(remaining);
 	}
 
 	public void SetMarketPrice(string numberToset)
 	{
-		char[] array = numberToset.ToCharArray();
+		char[] characters = numberToset.ToCharArray();
 		FlipNumber flipNumber = null;
 		// Walks the string from its right end: the last character goes to slot1 and the fifth from
 		// last to slot5. Characters further left are ignored, and slots past a short string keep
 		// their old digit.
-		for (int num = 4; num > -1; num--)
+		for (int slotIndex = 4; slotIndex > -1; slotIndex--)
 		{
-			switch (num)
+			switch (slotIndex)
 			{
 			case 4:
 				flipNumber = slot5;
@@ -106,9 +106,9 @@ public class ItemCostCounter : MonoBehaviour
 				flipNumber = slot1;
 				break;
 			}
-			if (array.Length - num > 0)
+			if (characters.Length - slotIndex > 0)
 			{
-				SetNumber(flipNumber, array[array.Length - num - 1]);
+				SetNumber(flipNumber, characters[characters.Length - slotIndex - 1]);
 			}
 		}
 	}
@@ -156,16 +156,16 @@ public class ItemCostCounter : MonoBehaviour
 
 	private void ChangeSupplyCounter(int numberToSet)
 	{
-		int num = numberToSet;
-		slot5.ChangeNumber(num / 10000);
-		num %= 10000;
-		slot4.ChangeNumber(num / 1000);
-		num %= 1000;
-		slot3.ChangeNumber(num / 100);
-		num %= 100;
-		slot2.ChangeNumber(num / 10);
-		num %= 10;
-		slot1.ChangeNumber(num);
+		int remaining = numberToSet;
+		slot5.ChangeNumber(remaining / 10000);
+		remaining %= 10000;
+		slot4.ChangeNumber(remaining / 1000);
+		remaining %= 1000;
+		slot3.ChangeNumber(remaining / 100);
+		remaining %= 100;
+		slot2.ChangeNumber(remaining / 10);
+		remaining %= 10;
+		slot1.ChangeNumber(remaining);
 	}
 
 	private IEnumerator SupplyCountUp()

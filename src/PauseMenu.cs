@@ -192,13 +192,13 @@ public class PauseMenu : MonoBehaviour
 
             // Bar height is volume in steps of 1/16; for example 0.5 gives 8 and 1.0 gives 16, and
             // a tiny positive volume is raised to 1.
-            int newVolume = (int)((float)volume/0.0625f);
-            if (newVolume < 1) { newVolume = 1; }
-            brightBar.transform.localScale = new Vector3(1, newVolume, 1);
+            int newScale = (int)(volume/0.0625f);
+            if (newScale < 1) { newScale = 1; }
+            brightBar.transform.localScale = new Vector3(1, newScale, 1);
 
             if (!isInitial)
             {
-                if (oldScale != newVolume)
+                if (oldScale != newScale)
                 {
                     if (isSFX)
                     {

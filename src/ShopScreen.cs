@@ -356,27 +356,27 @@ public class ShopScreen : MonoBehaviour
             isItemCenteringStarted = false;
             // Friction multiplier; it starts at 1 and grows while the list is past a boundary, so
             // overshoot brakes harder the further out it is.
-            float tempSwipingCheck = 1;
+            float frictionMultiplier = 1;
             if(swipeSpeedCurrent > 0)
             {
                 switch (shopStateCurrent)
                 {
                     case ShopState.supplies:
                         if (supplyListPos > supplyListPosMax)
-                            tempSwipingCheck += (supplyListPosMax - supplyListPos) * -swipeExceedBoundaryMultiplier;
+                            frictionMultiplier += (supplyListPosMax - supplyListPos) * -swipeExceedBoundaryMultiplier;
                         break;
                     case ShopState.upgrade:
                         if (upgradeListPos > upgradeListPosMax)
-                            tempSwipingCheck += (upgradeListPosMax - upgradeListPos) * -swipeExceedBoundaryMultiplier;
+                            frictionMultiplier += (upgradeListPosMax - upgradeListPos) * -swipeExceedBoundaryMultiplier;
                         break;
                     case ShopState.tombs:
                         if (tombListPos > tombListPosMax)
-                            tempSwipingCheck += (tombListPosMax - tombListPos) * -swipeExceedBoundaryMultiplier;
+                            frictionMultiplier += (tombListPosMax - tombListPos) * -swipeExceedBoundaryMultiplier;
                         break;
                 }
                 // Deceleration uses unscaled time but the move below uses scaled deltaTime, so a
                 // time scale of zero stops the list while friction still runs down the speed.
-                swipeSpeedCurrent -= swipeSpeedReduction * Time.unscaledDeltaTime * tempSwipingCheck;
+                swipeSpeedCurrent -= swipeSpeedReduction * Time.unscaledDeltaTime * frictionMultiplier;
                 // Clamped to zero so friction cannot reverse the direction of travel.
                 if(swipeSpeedCurrent <= 0)
                 {
@@ -391,18 +391,18 @@ public class ShopScreen : MonoBehaviour
                         // The lower bound is 0, the position where the first item sits at
                         // itemCenterPos.
                         if (supplyListPos < 0)
-                            tempSwipingCheck += supplyListPos * -swipeExceedBoundaryMultiplier;
+                            frictionMultiplier += supplyListPos * -swipeExceedBoundaryMultiplier;
                         break;
                     case ShopState.upgrade:
                         if (upgradeListPos < 0)
-                            tempSwipingCheck += upgradeListPos * -swipeExceedBoundaryMultiplier;
+                            frictionMultiplier += upgradeListPos * -swipeExceedBoundaryMultiplier;
                         break;
                     case ShopState.tombs:
                         if (tombListPos < 0)
-                            tempSwipingCheck += tombListPos * -swipeExceedBoundaryMultiplier;
+                            frictionMultiplier += tombListPos * -swipeExceedBoundaryMultiplier;
                         break;
                 }
-                swipeSpeedCurrent += swipeSpeedReduction * Time.unscaledDeltaTime * tempSwipingCheck;
+                swipeSpeedCurrent += swipeSpeedReduction * Time.unscaledDeltaTime * frictionMultiplier;
                 if (swipeSpeedCurrent >= 0)
                 {
                     swipeSpeedCurrent = 0;
