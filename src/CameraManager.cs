@@ -62,10 +62,8 @@ public class CameraManager : MonoBehaviour {
                 shake += this.camShakes[i].GetShakeAmount();
             }
 
-			float camShake = shake;
-			
             // Exactly zero only when every slot has gone inactive.
-            if( camShake == 0 ) {
+            if( shake == 0 ) {
                 this.isCameraShake = false;
                 this.transform.localPosition = this.cameraStoredPosition;
             }
@@ -73,7 +71,7 @@ public class CameraManager : MonoBehaviour {
             {
                 // Shake offset is absolute, not added to the stored position; x and y come from
                 // two separate random samples and z is fixed at -3.
-                this.transform.localPosition = new Vector3(Random.insideUnitSphere.x * camShake * 0.1f, Random.insideUnitSphere.y * camShake * 0.1f, -3.0f);
+                this.transform.localPosition = new Vector3(Random.insideUnitSphere.x * shake * 0.1f, Random.insideUnitSphere.y * shake * 0.1f, -3.0f);
             }
         }
         

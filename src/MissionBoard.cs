@@ -415,10 +415,7 @@ public class MissionBoard : MonoBehaviour {
             LoadAvailableMission(3);
         }
 
-        Mission mLoad1 = mission1.mission;
-        Mission mLoad2 = mission2.mission;
-        Mission mLoad3 = mission3.mission;
-        GameController.Instance.SaveMissions(restrictedMissionIndexes, mLoad1, mLoad2, mLoad3); 
+        GameController.Instance.SaveMissions(restrictedMissionIndexes, mission1.mission, mission2.mission, mission3.mission); 
     }
 
     /// <summary>
