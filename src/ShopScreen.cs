@@ -114,7 +114,7 @@ public class ShopScreen : MonoBehaviour
     public float supplyListPosMax;
     public float upgradeListPosMax;
 
-    private bool DEBUGisLoaded;
+    private bool isLoaded;
     
 
     //-----------------------------------
@@ -140,10 +140,10 @@ public class ShopScreen : MonoBehaviour
 
     public void LoadedShopScreen()
     {
-        if (DEBUGisLoaded)
+        if (isLoaded)
             return;
         else
-            DEBUGisLoaded = true;
+            isLoaded = true;
 
         shopStateCurrent = ShopState.start;
         isMonitorsOn = false;
